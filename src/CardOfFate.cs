@@ -1,0 +1,8 @@
+public class CardOfFate
+{
+    public string descriptionKey;
+
+    public string nameKey;
+
+    public string spriteName;
+}

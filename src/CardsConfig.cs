@@ -1,0 +1,6 @@
+public class CardsConfig
+{
+    public CardOfFate[] bonusGameCards;
+
+    public CoinsCardOfFate[] coinsCards;
+}

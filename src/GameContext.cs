@@ -1,0 +1,10 @@
+public static class GameContext
+{
+    #region Public properties
+
+    public static GameLogicWrapper GameLogic { get; set; }
+
+    public static GlobalGameFlow CurrentGameFlow { get; set; }
+
+    #endregion
+}
