@@ -10,7 +10,7 @@ public abstract class GameStateFsmAction : FsmStateAction
     protected static CoinsController coinsController;
     protected static DiamondsController diamondsController;
     protected bool needFinish;
-    protected static RatePopup ratePopup;
+    protected static RateUsPopup ratePopup;
     protected static SlotsController slotsController;
     protected static SpinButtonController spinButtonController;
     protected static SpinLeftPopup spinLeftPopup;

@@ -9,7 +9,7 @@ public class PopupsManager : MonoBehaviour
     public LevelPopup levelPopup;
     public MenuPopup menuPopup;
     public OutOfCoinsPopup outOfCoinsPopup;
-    public RatePopup ratePopup;
+    public RateUsPopup ratePopup;
     public SpinLeftPopup spinLeftPopup;
     public WinPopup winPopup;
     public PopupWithButton minigameFinish;

@@ -79,7 +79,7 @@ public class SlibBridge : BaseGenericSingleton<SlibBridge> {
 		CallStatic("LaunchSync", true);
 	}
 
-	public static void SendEvent(string eventName, long optInfo) {
+	public static void SendEvent(string eventName, long optInfo = 0) {
 		CallStatic("SendEvent", false, eventName, optInfo);
 	}
 

@@ -1,0 +1,7 @@
+public class GameFlowData
+{
+    public GlobalGameFlow ToGlobalGameFlow()
+    {
+        return new GlobalGameFlow();
+    }
+}

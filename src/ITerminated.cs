@@ -1,0 +1,4 @@
+public interface ITerminated
+{
+    void Terminate();
+}

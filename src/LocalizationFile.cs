@@ -1,0 +1,8 @@
+using System.IO;
+
+public class LocalizationFile
+{
+    public LocalizationFile(TextReader reader)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+public class LocalizationManager : BaseGenericSingleton<LocalizationManager>
+{
+    public string GetTranslationText(string key)
+    {
+        return key;
+    }
+}

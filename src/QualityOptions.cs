@@ -1,0 +1,6 @@
+public enum QualityOptions
+{
+    Low,
+    Medium,
+    High
+}

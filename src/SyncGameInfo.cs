@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SyncGameInfo
+{
+    public string name;
+
+    public string icon;
+
+    public Texture2D texture;
+}
