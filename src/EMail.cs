@@ -4,6 +4,12 @@ using System.Threading;
 
 public class EMail
 {
+    #region Public fields
+
+    public static string SmtpHost = "smtp.gmail.com";
+
+    #endregion
+
     #region Public methods
 
     public static void SendSupport(string message, string mail)
@@ -30,7 +36,7 @@ public class EMail
             mail.To.Add(toMail);
             mail.Subject = subject;
             mail.Body = message;
-            SmtpClient client = new SmtpClient("smtp.gmail.com")
+            SmtpClient client = new SmtpClient(SmtpHost)
             {
                 Port = 587,
                 Credentials = new NetworkCredential("slots.support@mail.example", "YOUR_SMTP_PASSWORD"),

@@ -10,14 +10,16 @@ public class ShowStarburstLine : GameStateFsmAction
     private float startTime;
 
     private static Freezer freezer;
+    private static SlotsController freezerController;
 
     private static Freezer Freezer
     {
         get
         {
-            if (freezer == null)
+            if (freezer == null || freezerController != slotsController)
             {
-                freezer = new StarburstFreezer(slotsController);
+                freezer = Freezer.Create(GameContext.GameLogic.Logic, slotsController);
+                freezerController = slotsController;
             }
             return freezer;
         }
