@@ -1,3 +1,6 @@
+using Assets.Scripts.Controllers.AssetBundles;
+
 public class AssetBundlesConfigData
 {
+    public AssetBundleData[] bundles;
 }
