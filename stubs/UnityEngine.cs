@@ -272,7 +272,8 @@ namespace UnityEngine
                 var result = Invoke(b, "Start");
                 if (result is IEnumerator routine) b.StartCoroutine(routine);
             }
-            foreach (var b in Behaviours().Where(b => b.started)) Call(b, "Update");
+            foreach (var b in Behaviours().Where(b => b.started))
+                if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, "Update");
             foreach (var co in coroutines.ToArray()) co.Tick();
             coroutines.RemoveAll(c => c.done);
             if (pendingLevel != null)
