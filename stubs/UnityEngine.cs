@@ -285,10 +285,10 @@ namespace UnityEngine
             }
         }
 
-        // Destroys every object, kept ones too, and starts the clock again.
+        // Destroys every object, kept ones too (the newest first, so a script outlives none it uses), and starts the clock again.
         public static void Reset()
         {
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToArray()) DestroyObject(go);
+            foreach (var go in objects.Where(o => o.transform.parent == null).Reverse().ToArray()) DestroyObject(go);
             objects.Clear();
             coroutines.Clear();
             pendingLevel = null;
