@@ -1,5 +1,5 @@
-// A running game: the scene (built again when the game reloads it), the commands as clicks, the frame loop until
-// the machine waits for the player, and the screen as text.
+// A running game: the scene (built again when the game reloads it), commands as clicks, frames until the machine
+// waits for the player, and the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +11,7 @@ using Bridge = com.lanrizo.slib.Bridge;
 
 public class Game
 {
-    // Game time a command may run at most, and how long the screen must stand still to count as waiting.
+    // Game time a command may run at most; how long the screen must stand still to count as waiting.
     public const float TimeLimit = 60, Settle = 1;
 
     public static readonly Dictionary<string, int> Mechanics = new Dictionary<string, int>
@@ -24,7 +24,7 @@ public class Game
 
     public SceneBuilder Scene { get; private set; }
 
-    // A fresh start: no game logic yet, the seed fixes the engine's and the rules' randomness.
+    // A fresh start (no game logic yet); the seed fixes the engine's and the rules' randomness.
     public Game(int gameMechanic, int seed)
     {
         Engine.Reset();
@@ -41,28 +41,26 @@ public class Game
 
     private string State { get { return Scene.Fsm.Fsm.ActiveStateName; } }
 
-    // Runs one command and returns the screen (or a short note when the command does not apply).
+    // Runs one command line; returns the screen, or a short note when the command does not apply.
     public string Run(string line)
     {
         var w = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        var note = w.Length == 0 ? null : Do(w[0], w.Skip(1).ToArray());
-        return note ?? Print();
+        return (w.Length == 0 ? null : Do(w[0], w.Skip(1).ToArray())) ?? Print();
     }
 
     private string Do(string command, string[] args)
     {
         var s = Scene;
-        var popups = s.PopupsManager;
+        var rate = s.PopupsManager.ratePopup;
+        int n;
         switch (command)
         {
             case "spin":
                 if (!Click(s.SpinButton)) return "the spin button is off";
                 break;
-            case "stop":
-                if (State == "Idle" && Click(s.SpinButton))
-                    Frames(0.3f);
-                if (State != "Spin") return "the reels are not running";
-                Click(s.SpinButton);
+            case "stop": // from Idle: spin, and press again while the reels run
+                if (State == "Idle" && Click(s.SpinButton)) Frames(0.3f);
+                if (State != "Spin" || !Click(s.SpinButton)) return "the reels are not running";
                 break;
             case "bet+":
             case "bet-":
@@ -75,13 +73,12 @@ public class Game
                 s.Gift.OnGiftCoinsButtonClick();
                 break;
             case "buy":
-                if (!Click(popups.outOfCoinsPopup.IsShowing ? s.OutOfCoinsBuyButton : s.BuyButton)) return "the buy button is off";
+                if (!Click(s.PopupsManager.outOfCoinsPopup.IsShowing ? s.OutOfCoinsBuyButton : s.BuyButton)) return "the buy button is off";
                 break;
             case "pack":
-                int pack;
-                if (args.Length != 1 || !int.TryParse(args[0], out pack) || pack < 1 || pack > 6) return "pack 1..6";
+                if (args.Length != 1 || !int.TryParse(args[0], out n) || n < 1 || n > 6) return "pack 1..6";
                 if (!IsOpen(s.BuyCoinsPopup)) return "the buy popup is not open (buy)";
-                s.PackToggles[pack - 1].value = true;
+                s.PackToggles[n - 1].value = true;
                 s.BuyCoinsPopup.BuyCoins();
                 break;
             case "level":
@@ -89,13 +86,13 @@ public class Game
                 s.LevelPopup.ButtonOnClick();
                 break;
             case "rate":
-                popups.ratePopup.Show();
+                rate.Show();
                 break;
             case "yes":
             case "no":
-                if (!popups.ratePopup.IsShowing) return "no rate popup";
-                if (command == "yes") popups.ratePopup.Yes();
-                else popups.ratePopup.No();
+                if (!rate.IsShowing) return "no rate popup";
+                if (command == "yes") rate.Yes();
+                else rate.No();
                 break;
             case "install":
                 return "no bonus game"; // TODO: the bonus game's install button, once the minigames land
@@ -124,7 +121,7 @@ public class Game
         return true;
     }
 
-    // Frames until the machine waits for the player: idle (or a popup that waits for a click) with the screen still.
+    // Frames until the machine waits for the player: idle, or the level popup open, with the screen standing still.
     private void RunUntilWaiting()
     {
         float start = Time.time, still = start;
@@ -142,11 +139,10 @@ public class Game
 
     private void Frames(float seconds)
     {
-        var end = Time.time + seconds;
-        while (Time.time < end) Step();
+        for (var end = Time.time + seconds; Time.time < end;) Step();
     }
 
-    // Unity logs an exception thrown in a frame and goes on.
+    // An exception thrown in a frame is logged, and the game goes on (as in Unity).
     private void Step()
     {
         try { Engine.Step(); }
@@ -178,21 +174,20 @@ public class Game
 
     private string OpenPopups()
     {
-        return string.Concat(Scene.Popups.Where(p => IsOpen(p.Value)).Select(p => "\npopup " + p.Key + ": " + string.Join(" / ",
-            p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(l => l.text))));
+        return string.Concat(Scene.Popups.Where(p => IsOpen(p.Value)).Select(p => "\npopup " + p.Key + string.Concat(
+            p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(l => " | " + l.text))));
     }
 
+    // The screen: figures, buttons, the cards (top row first), open popups, then what was logged since the last one.
     public string Print()
     {
         var s = Scene;
-        var text = new StringBuilder();
-        var progress = s.ProgressLabel.enabled ? s.ProgressLabel.text : s.RunningLineLabel.text;
-        text.AppendFormat("coins {0} | win {1} | bet {2} | level {3} | progress {4}", s.CoinsLabel.text, s.WinLabel.text,
-            s.BetLabel.text, s.LevelLabel.text, progress);
         var logic = GameContext.GameLogic;
-        if (logic != null && logic.FreeSpinsCount > 0) text.Append(" | free spins " + logic.FreeSpinsCount);
-        text.AppendFormat("\nspin {0} | double {1} | gift {2} | state {3}", s.SpinButton.isEnabled ? "on" : "off",
-            s.DoubleButton.isEnabled ? "on" : "off", s.GiftReadySprite.enabled ? "ready" : "later", State);
+        var text = new StringBuilder(string.Format("coins {0} | win {1} | bet {2} | level {3} | progress {4}{5}\nspin {6} | double {7} | gift {8} | state {9}",
+            s.CoinsLabel.text, s.WinLabel.text, s.BetLabel.text, s.LevelLabel.text,
+            s.ProgressLabel.enabled ? s.ProgressLabel.text : s.RunningLineLabel.text,
+            logic != null && logic.FreeSpinsCount > 0 ? " | free spins " + logic.FreeSpinsCount : "",
+            s.SpinButton.isEnabled ? "on" : "off", s.DoubleButton.isEnabled ? "on" : "off", s.GiftReadySprite.enabled ? "ready" : "later", State));
         try
         {
             for (var row = 2; row >= 0; row--)
@@ -213,7 +208,7 @@ public class Game
         return text.ToString();
     }
 
-    // A card's key as one letter (W wild, S scatter...); * where an effect stands for the hidden card.
+    // A card as the first letter of its key's name (W wild, S scatter...); * where an effect stands in for it.
     private string Cell(Card card)
     {
         return card.gameObject.activeSelf ? SceneBuilder.KeyName(Scene.KeyOf(card)).Substring(0, 1) : "*";
