@@ -95,7 +95,8 @@ public class Game
                 else rate.No();
                 break;
             case "install":
-                return "no bonus game"; // TODO: the bonus game's install button, once the minigames land
+                if (!IsOpen(s.BonusGameView) || !Click(s.InstallButton)) return "no bonus game";
+                break;
             case "wait":
                 float seconds;
                 if (args.Length != 1 || !float.TryParse(args[0], out seconds)) return "wait SECONDS";
@@ -121,7 +122,7 @@ public class Game
         return true;
     }
 
-    // Frames until the machine waits for the player: idle, or the level popup open, with the screen standing still.
+    // Frames until the machine waits for the player: idle, or the level popup or the bonus game open, the screen still.
     private void RunUntilWaiting()
     {
         float start = Time.time, still = start;
@@ -132,7 +133,7 @@ public class Game
             var now = Signature();
             if (now != last) still = Time.time;
             last = now;
-            if ((State == "Idle" || IsOpen(Scene.LevelPopup)) && Time.time - still >= Settle) return;
+            if ((State == "Idle" || IsOpen(Scene.LevelPopup) || IsOpen(Scene.BonusGameView)) && Time.time - still >= Settle) return;
         }
         errors.Add(TimeLimit + " s passed in state " + State);
     }
@@ -162,20 +163,22 @@ public class Game
     private string Signature()
     {
         var s = Scene;
-        return string.Join("|", State, s.CoinsLabel.text, s.WinLabel.text, s.BetLabel.text, s.LevelLabel.text, s.ProgressLabel.text, OpenPopups());
+        return string.Join("|", State, s.CoinsLabel.text, s.WinLabel.text, s.BetLabel.text, s.LevelLabel.text, s.ProgressLabel.text,
+            OpenPopups(l => l.name));
     }
 
     private static bool IsOpen(Component popup)
     {
         var p = popup as Popup;
         if (p != null) return p.IsShowing;
-        return popup is LevelPopup ? popup.gameObject.activeSelf : popup.transform.GetChild(0).gameObject.activeSelf;
+        return (popup is BuyCoinsPopup ? popup.transform.GetChild(0) : popup.transform).gameObject.activeSelf;
     }
 
-    private string OpenPopups()
+    // The open popups with their labels (the text, or for the signature the name: a countdown is not a change).
+    private string OpenPopups(Func<UILabel, string> label)
     {
         return string.Concat(Scene.Popups.Where(p => IsOpen(p.Value)).Select(p => "\npopup " + p.Key + string.Concat(
-            p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(l => " | " + l.text))));
+            p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(label).Where(t => t != "").Select(t => " | " + t))));
     }
 
     // The screen: figures, buttons, the cards (top row first), open popups, then what was logged since the last one.
@@ -197,7 +200,7 @@ public class Game
         {
             text.Append("\n  (reels turning)");
         }
-        text.Append(OpenPopups());
+        text.Append(OpenPopups(l => l.text));
         var log = Logger.GetText();
         foreach (var line in log.Substring(logSeen).Split('\n', StringSplitOptions.RemoveEmptyEntries)) text.Append("\nlog " + line);
         logSeen = log.Length;
