@@ -30,7 +30,6 @@ public class Game
         Engine.Reset();
         UnityEngine.Random.InitState(seed);
         GameManager.Random = new System.Random(seed);
-        EMail.SmtpHost = "localhost";
         GameContext.GameLogic = null;
         logSeen = Logger.GetText().Length;
         callsSeen = Bridge.Calls.Count;

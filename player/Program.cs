@@ -16,6 +16,7 @@ public static class Program
             return 2;
         }
         Screen.SetResolution(width, height, false);
+        EMail.SmtpHost = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "localhost";
         var game = new Game(mechanic, seed);
         Console.WriteLine(game.Print());
         string line;

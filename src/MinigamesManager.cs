@@ -9,6 +9,7 @@ public class MinigamesManager : BaseGenericSingleton<MinigamesManager>
     public void StartDoublerGame(int coins)
     {
         GameContext.GameLogic.Coins.StartDoublerGame();
+        UIBridge.Instance.coinsController.UpdateView();
         var result = Random.Range(0, 2) == 0 ? 0 : coins * 2;
         UIBridge.Instance.coinsController.FinishDoubler(result);
     }
