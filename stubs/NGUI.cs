@@ -74,7 +74,7 @@ public class UIButton : MonoBehaviour
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once, PingPong }
 
     public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 
@@ -115,7 +115,6 @@ public abstract class UITweener : MonoBehaviour
             EventDelegate.Execute(onFinished);
             return;
         }
-        if (style == Style.Loop && factor > 1) factor -= 1;
         if (style == Style.PingPong && (factor > 1 || factor < 0))
         {
             direction = -direction;

@@ -21,8 +21,6 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
-
-        public override string ToString() { return string.Format("({0}, {1}, {2})", x, y, z); }
     }
 
     public struct Quaternion
@@ -212,9 +210,9 @@ namespace UnityEngine
     // Reads local files and paths only (a path relative to the program's folder, or file://); no network.
     public class WWW
     {
-        public readonly string url;
         public readonly string error;
-        public readonly byte[] bytes;
+        private readonly byte[] bytes;
+        private readonly string url;
 
         public WWW(string url)
         {
@@ -288,13 +286,7 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
-        public int playCount { get; private set; }
-
-        public void Play(bool withChildren = true)
-        {
-            isPlaying = true;
-            playCount++;
-        }
+        public void Play(bool withChildren = true) { isPlaying = true; }
 
         public void Stop(bool withChildren = true) { isPlaying = false; }
     }
@@ -317,8 +309,6 @@ namespace UnityEngine
 
         public string lastPlayed { get; private set; }
 
-        public bool isPlaying { get; private set; }
-
         public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
 
         public AnimationClip GetClip(string clipName)
@@ -335,10 +325,9 @@ namespace UnityEngine
         public bool Play(string animationName)
         {
             lastPlayed = animationName;
-            isPlaying = true;
             return clips.ContainsKey(animationName);
         }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop() { lastPlayed = null; }
     }
 }
