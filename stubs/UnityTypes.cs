@@ -59,8 +59,6 @@ namespace UnityEngine
         public static void InitState(int seed) { random = new System.Random(seed); }
 
         public static int Range(int min, int max) { return random.Next(min, max); }
-
-        public static float value { get { return (float)random.NextDouble(); } }
     }
 
     public static class Time
