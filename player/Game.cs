@@ -20,6 +20,9 @@ public class Game
     };
 
     private readonly List<string> errors = new List<string>();
+    // The popups open at the last frame; those that opened while the command ran, with their texts (key null once closed).
+    private readonly HashSet<Component> open = new HashSet<Component>();
+    private readonly List<KeyValuePair<Component, string>> opened = new List<KeyValuePair<Component, string>>();
     private int logSeen, callsSeen;
 
     public SceneBuilder Scene { get; private set; }
@@ -151,11 +154,28 @@ public class Game
             var text = e.InnerException.GetType().Name + ": " + e.InnerException.Message;
             if (!errors.Contains(text)) errors.Add(text);
         }
+        NotePopups();
+    }
+
+    // A popup that hides and shows again within a frame (the win popups one after another) is told by its Hided event.
+    private void NotePopups()
+    {
+        foreach (var c in open.Where(c => !Scene.Popups.ContainsValue(c) || !IsOpen(c)).ToList()) Closed(c);
+        foreach (var p in Scene.Popups.Where(p => IsOpen(p.Value) && open.Add(p.Value)))
+            opened.Add(new KeyValuePair<Component, string>(p.Value, Describe(p, l => l.text)));
+    }
+
+    private void Closed(Component popup)
+    {
+        open.Remove(popup);
+        for (var i = 0; i < opened.Count; i++)
+            if (opened[i].Key == popup) opened[i] = new KeyValuePair<Component, string>(null, opened[i].Value);
     }
 
     private void Load(int gameMechanic)
     {
         Scene = new SceneBuilder(gameMechanic);
+        foreach (var popup in Scene.Popups.Values.OfType<Popup>()) popup.Hided += () => Closed(popup);
         errors.AddRange(Scene.Errors);
     }
 
@@ -176,11 +196,17 @@ public class Game
     // The open popups with their labels (the text, or for the signature the name: a countdown is not a change).
     private string OpenPopups(Func<UILabel, string> label)
     {
-        return string.Concat(Scene.Popups.Where(p => IsOpen(p.Value)).Select(p => "\npopup " + p.Key + string.Concat(
-            p.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(label).Where(t => t != "").Select(t => " | " + t))));
+        return string.Concat(Scene.Popups.Where(p => IsOpen(p.Value)).Select(p => "\n" + Describe(p, label)));
     }
 
-    // The screen: figures, buttons, the cards (top row first), open popups, then what was logged since the last one.
+    private static string Describe(KeyValuePair<string, Component> popup, Func<UILabel, string> label)
+    {
+        return "popup " + popup.Key + string.Concat(
+            popup.Value.GetComponentsInChildren<UILabel>().Where(l => l.enabled).Select(label).Where(t => t != "").Select(t => " | " + t));
+    }
+
+    // The screen: figures, buttons, the cards (top row first), the popups that opened and closed since the last one, the
+    // open popups, then what was logged since the last one.
     public string Print()
     {
         var s = Scene;
@@ -199,6 +225,8 @@ public class Game
         {
             text.Append("\n  (reels turning)");
         }
+        foreach (var shown in opened.Where(o => o.Key == null)) text.Append("\nshown " + shown.Value);
+        opened.Clear();
         text.Append(OpenPopups(l => l.text));
         var log = Logger.GetText();
         foreach (var line in log.Substring(logSeen).Split('\n', StringSplitOptions.RemoveEmptyEntries)) text.Append("\nlog " + line);

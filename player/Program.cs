@@ -18,7 +18,7 @@ public static class Program
         Screen.SetResolution(width, height, false);
         EMail.SmtpHost = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "localhost";
         var game = new Game(mechanic, seed);
-        Console.WriteLine(game.Print());
+        Console.WriteLine("quality " + (QualityOptions)QualitySettings.GetQualityLevel() + "\n" + game.Print());
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
