@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameLogic;
 using UnityEngine;
 using Xunit;
@@ -90,6 +91,25 @@ public class SceneJobsTests : IDisposable
         Assert.Equal(2, GameContext.GameLogic.Diamonds.CurrentLevel);
         Assert.Contains("state Idle", screens[3]);
         Assert.DoesNotContain("popup level", screens[3]);
+    }
+
+    [Fact]
+    public void GiftAddsItsCoinsThenWaitsAnHourThatASaveKeeps()
+    {
+        var game = Start();
+        var coins = GameContext.GameLogic.Coins.Value + Rules.GiftCoins;
+        Assert.Contains("gift ready", game.Print());
+        Assert.Contains("popup gift | " + Rules.GiftCoins, game.Run("gift"));
+        Assert.Equal(coins.ToString(), game.Scene.CoinsLabel.text);
+        var screen = game.Run("gift");
+        Assert.Equal(coins.ToString(), game.Scene.CoinsLabel.text);
+        var left = TimeSpan.Parse(Regex.Match(screen, @"popup gift \| ([\d:]+)").Groups[1].Value);
+        Assert.InRange(left.TotalSeconds, Rules.GiftSeconds - 10, Rules.GiftSeconds);
+        Assert.StartsWith("coins " + coins + " |", screen = Start().Print());
+        Assert.Contains("gift later", screen);
+
+        PlayerPrefs.SetString("giftTime", DateTime.UtcNow.AddSeconds(-1).Ticks.ToString());
+        Assert.Contains("gift ready", Start().Print());
     }
 
     [Fact]
