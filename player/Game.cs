@@ -117,9 +117,10 @@ public class Game
         return null;
     }
 
+    // A button moved off the screen (the slot UI while the bonus game shows) can't be clicked.
     private static bool Click(UIButton button)
     {
-        if (!button.isEnabled || !button.gameObject.activeInHierarchy) return false;
+        if (!button.isEnabled || !button.gameObject.activeInHierarchy || Math.Abs(button.transform.position.x) > Screen.width) return false;
         button.OnClick();
         return true;
     }

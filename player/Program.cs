@@ -17,6 +17,7 @@ public static class Program
         }
         Screen.SetResolution(width, height, false);
         EMail.SmtpHost = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "localhost";
+        EMail.SmtpPassword = Environment.GetEnvironmentVariable("SMTP_PASSWORD");
         var game = new Game(mechanic, seed);
         Console.WriteLine("quality " + (QualityOptions)QualitySettings.GetQualityLevel() + "\n" + game.Print());
         string line;

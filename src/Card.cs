@@ -58,6 +58,7 @@ public class Card : MonoBehaviour, IPoolable
 
     public void Free()
     {
+        animated = false;
         StopAnimation();
         gameObject.SetActive(false);
         FreeToUse = true;

@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Mail;
 using System.Threading;
@@ -7,6 +8,8 @@ public class EMail
     #region Public fields
 
     public static string SmtpHost = "smtp.gmail.com";
+
+    public static string SmtpPassword;
 
     #endregion
 
@@ -31,19 +34,37 @@ public class EMail
         ThreadPool.QueueUserWorkItem(c2 =>
         {
             MailMessage mail = new MailMessage();
-            mail.From = new MailAddress("slots.support@mail.example");
+            SmtpClient client = null;
 
-            mail.To.Add(toMail);
-            mail.Subject = subject;
-            mail.Body = message;
-            SmtpClient client = new SmtpClient(SmtpHost)
+            try
             {
-                Port = 587,
-                Credentials = new NetworkCredential("slots.support@mail.example", "YOUR_SMTP_PASSWORD"),
-                EnableSsl = true
-            };
+                mail.From = new MailAddress("slots.support@mail.example");
 
-            client.Send(mail);
+                mail.To.Add(toMail);
+                mail.Subject = subject;
+                mail.Body = message;
+                client = new SmtpClient(SmtpHost)
+                {
+                    Port = 587,
+                    Credentials = new NetworkCredential("slots.support@mail.example", SmtpPassword),
+                    EnableSsl = true
+                };
+
+                client.Send(mail);
+            }
+            catch (Exception e)
+            {
+                Logger.LogError("Failed to send mail: " + e.Message, "MAIL");
+            }
+            finally
+            {
+                if (client != null)
+                {
+                    client.Dispose();
+                }
+
+                mail.Dispose();
+            }
         });
     }
 

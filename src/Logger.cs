@@ -6,7 +6,10 @@ public static class Logger
 
     public static void Log(string message, string group)
     {
-        text.AppendFormat("[{0}] {1}\n", group, message);
+        lock (text)
+        {
+            text.AppendFormat("[{0}] {1}\n", group, message);
+        }
     }
 
     public static void LogFormat(string format, string group, params object[] args)
@@ -21,6 +24,9 @@ public static class Logger
 
     public static string GetText()
     {
-        return text.ToString();
+        lock (text)
+        {
+            return text.ToString();
+        }
     }
 }

@@ -20,6 +20,11 @@ public class ParallelMultyAction : ExecutingAction
         {
             action.Execute();
         }
+
+        if (actions.Length == 0)
+        {
+            InvokeNextActions();
+        }
     }
 
     private void OnActionFinished()

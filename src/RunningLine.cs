@@ -49,6 +49,7 @@ public class RunningLine : MonoBehaviour
 
     public void Hide()
     {
+        IsShowing = false;
         SetToStartPosition();
         label.enabled = false;
 

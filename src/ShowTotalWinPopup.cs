@@ -84,6 +84,8 @@ public class ShowTotalWinPopup : GameStateFsmAction
                 default:
                     throw new ArgumentOutOfRangeException();
             }
+
+            InvokeNextActions();
         }
     }
 

@@ -228,5 +228,6 @@ public class SlibBridge : BaseGenericSingleton<SlibBridge> {
 			}
 			SendEvent("Failed to load texture", 116);
 		}
+		www.Dispose();
 	}
 }

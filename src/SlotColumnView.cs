@@ -211,7 +211,7 @@ public class SlotColumnView : MonoBehaviour
 
 	protected void QuickRotation()
 	{
-		this.currentState = RotationState.Rotation;
+		this.currentState = RotationState.QuickRotation;
 		var targetPosition = this.GetRotationTargetPosition();
 		var distance = this.CachedTransform.localPosition.y - targetPosition;
 		var cellsCount = Mathf.Abs(distance) / this.cellHight;

@@ -290,6 +290,7 @@ namespace UnityEngine
             objects.Clear();
             coroutines.Clear();
             pendingLevel = null;
+            AssetBundle.Loaded.Clear();
             Time.time = 0;
         }
 

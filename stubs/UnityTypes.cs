@@ -206,7 +206,7 @@ namespace UnityEngine
     }
 
     // Reads local files and paths only (a path relative to the program's folder, or file://); no network.
-    public class WWW
+    public class WWW : IDisposable
     {
         public readonly string error;
         private readonly byte[] bytes;
@@ -229,17 +229,24 @@ namespace UnityEngine
 
         public Texture2D texture { get { return bytes == null ? null : new Texture2D { name = url, data = bytes }; } }
 
-        public AssetBundle assetBundle { get { return bytes == null ? null : new AssetBundle(text); } }
+        // As in Unity, a bundle whose file is loaded already and not unloaded does not load again.
+        public AssetBundle assetBundle { get { return bytes == null || !AssetBundle.Loaded.Add(url) ? null : new AssetBundle(text, url); } }
+
+        public void Dispose() { }
     }
 
     // A bundle file lists its assets' names, one a line; each loads as a blank GameObject.
     public class AssetBundle : Object
     {
-        private readonly string[] assets;
+        internal static readonly HashSet<string> Loaded = new HashSet<string>();
 
-        internal AssetBundle(string text)
+        private readonly string[] assets;
+        private readonly string url;
+
+        internal AssetBundle(string text, string url)
         {
             assets = text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).Select(a => a.Trim()).ToArray();
+            this.url = url;
         }
 
         public bool Contains(string assetName) { return assets.Contains(assetName); }
@@ -252,7 +259,7 @@ namespace UnityEngine
             return go;
         }
 
-        public void Unload(bool unloadAllLoadedObjects) { }
+        public void Unload(bool unloadAllLoadedObjects) { Loaded.Remove(url); }
     }
 
     // The Java bridge: com.lanrizo.slib.Bridge goes to its stand-in; any other class is missing, as on a device without it.

@@ -41,6 +41,10 @@ public class ActionChainTests
         Assert.False(done);
         a.Done();
         Assert.True(done);
+
+        done = false;
+        new LinearMultyAction(new ExecutingAction[] { new ParallelMultyAction(new ExecutingAction[0]), new FunctionalityAction(() => done = true) }).Execute();
+        Assert.True(done);
     }
 
     [Fact]

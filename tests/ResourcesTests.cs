@@ -75,6 +75,24 @@ public class ResourcesTests
         Assert.True(resources.IsAssetBundleNeedToBeLoaded("minigames", Local));
         resources.SaveAssetBundlesVersion(new AssetBundleData { name = "minigames", version = "1" });
         Assert.False(resources.IsAssetBundleNeedToBeLoaded("minigames", Local));
+
+        // Loaded again (its version differed): the new load takes the old one's place.
+        resources.LoadAssetBundle("minigames", Local);
+        Engine.Step();
+        Assert.Equal("BonusGame", resources.LoadMinigame("BonusGame").name);
+    }
+
+    [Fact]
+    public void BundleThatFailsToLoadIsNotLoaded()
+    {
+        var resources = LoadMinigames();
+        var loaded = false;
+        resources.AssetBundleLoaded += (sender, e) => loaded = true;
+        resources.Initialize(new AssetBundlesConfigData { bundles = new[] { new AssetBundleData { name = "lost", version = "1", path = "no/such.bundle" } } });
+        resources.LoadAssetBundle("lost", Local);
+        Engine.Step();
+        Assert.Equal((false, false), (loaded, resources.IsAssetBundleLoaded("lost")));
+        Assert.Equal("BonusGame", resources.LoadMinigame("BonusGame").name);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using GameLogic;
 using UnityEngine;
 using Xunit;
@@ -65,6 +66,14 @@ public class SceneJobsTests : IDisposable
         game.Run("wait 3");
         Assert.All(cards, c => Assert.False(c.Animated));
         Assert.False(finished);
+
+        // A line left showing: the next spin frees its cards, which animate again when the pool hands them out.
+        visualiser.GetShowSingleLineAction(line, false).Execute();
+        game.Run("spin");
+        Assert.All(cards, c => Assert.True(c.FreeToUse));
+        cards[0].Use();
+        cards[0].Animated = true;
+        Assert.True(cards[0].GetComponent<TweenScale>().enabled);
     }
 
     [Fact]
@@ -91,6 +100,15 @@ public class SceneJobsTests : IDisposable
         Assert.Equal(2, GameContext.GameLogic.Diamonds.CurrentLevel);
         Assert.Contains("state Idle", screens[3]);
         Assert.DoesNotContain("popup level", screens[3]);
+
+        // The same on a spin that opens the bonus game: the machine goes on to the level popup.
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetInt("exp", 99);
+        game = Start();
+        Reels(CardKeys.Bonus, CardKeys.Bonus, CardKeys.Bonus, 1, 2);
+        var screen = game.Run("spin");
+        Assert.Contains("popup bonus game", screen);
+        Assert.Contains("popup level | " + Rules.LevelCoins, game.Run("level"));
     }
 
     [Fact]
@@ -164,6 +182,8 @@ public class SceneJobsTests : IDisposable
     {
         var game = Start();
         EMail.SmtpHost = "localhost";
+        game.Run("mail someone@example.test hello");
+        Assert.True(SpinWait.SpinUntil(() => Logger.GetText().Contains("[MAIL] ERROR Failed to send mail"), TimeSpan.FromSeconds(20)));
         using var server = new SmtpListener();
         game.Run("mail someone@example.test hello");
         Assert.True(server.Message.Wait(TimeSpan.FromSeconds(20)));

@@ -108,17 +108,33 @@ namespace Assets.Scripts.Controllers.AssetBundles
 
         private IEnumerator LoadAssetBundleCoroutine(AssetBundleData data)
         {
-            var www = new WWW(data.path);
-            do
+            using (var www = new WWW(data.path))
             {
-                var progress = AssetBundleLoadProgress;
-                if (progress != null)
+                do
                 {
-                    progress(this, new LoadAssetBundleProgressEventArgs(data, www.progress));
+                    var progress = AssetBundleLoadProgress;
+                    if (progress != null)
+                    {
+                        progress(this, new LoadAssetBundleProgressEventArgs(data, www.progress));
+                    }
+                    yield return null;
+                } while (!www.isDone);
+
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    Logger.LogError(www.error, "ASSET_BUNDLES");
+                    yield break;
                 }
-                yield return null;
-            } while (!www.isDone);
-            loadedBundles[data.name] = www.assetBundle;
+
+                AssetBundle loadedBundle;
+                if (loadedBundles.TryGetValue(data.name, out loadedBundle))
+                {
+                    loadedBundle.Unload(false);
+                }
+
+                loadedBundles[data.name] = www.assetBundle;
+            }
+
             var loaded = AssetBundleLoaded;
             if (loaded != null)
             {
