@@ -33,13 +33,12 @@ public class AnglerFreezer : Freezer
                 {
                     // Get copy of the original card
                     Card cardCopy = GetCardCopy(slotIndex);
-                    Card cardCopy1 = cardCopy;
 
                     // Store copy to dictionary
                     freezedCopies.Add(card, cardCopy as AnglerWild);
 
                     // Set freeze
-                    cardCopy1.Freeze(slotIndex.col, slotIndex.row);
+                    cardCopy.Freeze(slotIndex.col, slotIndex.row);
                 }
             }
         }

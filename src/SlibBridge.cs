@@ -48,15 +48,11 @@ public class SlibBridge : BaseGenericSingleton<SlibBridge> {
 	}
 
 	private static string GetAdditionalSyncInfo() {
-		var data = string.Empty;
-		data = CallStaticString("GetAdditionalSyncInfo");
-		return data;
+		return CallStaticString("GetAdditionalSyncInfo");
 	}
 
 	public static string GetConfig() {
-		var data = string.Empty;
-		data = CallStaticString("GetConfig");
-		return data;
+		return CallStaticString("GetConfig");
 	}
 
 	public static bool IsNotificationSync() {
