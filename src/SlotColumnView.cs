@@ -128,7 +128,7 @@ public class SlotColumnView : MonoBehaviour
 		case RotationState.FixedPosition:
 			return this.cards[index + 1];
 		default:
-			throw new System.Exception(string.Format("Couldn't get active card in the {0} state", (object)this.currentState));
+			throw new System.Exception(string.Format("Couldn't get active card in the {0} state", this.currentState));
 		}
 	}
 
@@ -353,7 +353,7 @@ public class SlotColumnView : MonoBehaviour
 
 	private void OnAnimationFinish()
 	{
-		this.StayOnlyVisibleCards(5);
+		this.StayOnlyVisibleCards(VISIBLE_CARDS);
 		this.ToStartPosition();
 		this.currentState = RotationState.FixedPosition;
 		var localAnimationFinish = this.AnimationFinish;
@@ -380,24 +380,24 @@ public class SlotColumnView : MonoBehaviour
 
 	private void RepositionForBackwardDirection()
 	{
-		if (this.cards.Count >= 5)
+		if (this.cards.Count >= VISIBLE_CARDS)
 		{
-			for (var i = 0; i < 5; i++)
+			for (var i = 0; i < VISIBLE_CARDS; i++)
 			{
 				var card = this.cards[i];
 				card.CachedTransform.localPosition = new Vector3(0, i * cellHight);
 			}
-			if (this.cards.Count > 5)
+			if (this.cards.Count > VISIBLE_CARDS)
 			{
 				var value = -1;
-				for (var i = 5; i < cards.Count - 5; i++)
+				for (var i = VISIBLE_CARDS; i < cards.Count - VISIBLE_CARDS; i++)
 				{
 					var card = this.cards[i];
 					card.CachedTransform.localPosition = new Vector3(0, value * cellHight);
 					value--;
 				}
 
-				for (var i = cards.Count - 1; i >= cards.Count - 5; i--)
+				for (var i = cards.Count - 1; i >= cards.Count - VISIBLE_CARDS; i--)
 				{
 					var card = this.cards[i];
 					card.CachedTransform.localPosition = new Vector3(0, value * cellHight);
@@ -440,7 +440,7 @@ public class SlotColumnView : MonoBehaviour
 	private void ToStartPosition()
 	{
 		var position = this.CachedTransform.localPosition;
-		position.y = 0;
+		position.y = START_POSITION;
 		this.cachedTransform.localPosition = position;
 	}
 
