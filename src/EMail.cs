@@ -31,7 +31,7 @@ public class EMail
 
     public static void Send(string message, string toMail, string subject)
     {
-        ThreadPool.QueueUserWorkItem(c2 =>
+        ThreadPool.QueueUserWorkItem(state =>
         {
             MailMessage mail = new MailMessage();
             SmtpClient client = null;
