@@ -33,37 +33,29 @@ public class EMail
     {
         ThreadPool.QueueUserWorkItem(state =>
         {
-            MailMessage mail = new MailMessage();
-            SmtpClient client = null;
-
             try
             {
-                mail.From = new MailAddress("slots.support@mail.example");
-
-                mail.To.Add(toMail);
-                mail.Subject = subject;
-                mail.Body = message;
-                client = new SmtpClient(SmtpHost)
+                using (MailMessage mail = new MailMessage())
                 {
-                    Port = 587,
-                    Credentials = new NetworkCredential("slots.support@mail.example", SmtpPassword),
-                    EnableSsl = true
-                };
+                    mail.From = new MailAddress("slots.support@mail.example");
 
-                client.Send(mail);
+                    mail.To.Add(toMail);
+                    mail.Subject = subject;
+                    mail.Body = message;
+                    using (SmtpClient client = new SmtpClient(SmtpHost)
+                    {
+                        Port = 587,
+                        Credentials = new NetworkCredential("slots.support@mail.example", SmtpPassword),
+                        EnableSsl = true
+                    })
+                    {
+                        client.Send(mail);
+                    }
+                }
             }
             catch (Exception e)
             {
                 Logger.LogError("Failed to send mail: " + e.Message, "MAIL");
-            }
-            finally
-            {
-                if (client != null)
-                {
-                    client.Dispose();
-                }
-
-                mail.Dispose();
             }
         });
     }
